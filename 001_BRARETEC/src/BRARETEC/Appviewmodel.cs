@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Xml;
 
 using System.Collections.Generic;
+using BRARETECGetModulSchematics;
 
 namespace BRARETEC
 {
