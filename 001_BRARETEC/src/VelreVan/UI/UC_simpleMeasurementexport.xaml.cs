@@ -75,6 +75,7 @@ namespace VelreVan.UI
 
         private void btn_abort_Click(object sender, RoutedEventArgs e)
         {
+            this._myBRARETECInterface.abortCollectMeasurements();
         }
 
         private void btn_save_Click(object sender, RoutedEventArgs e)
