@@ -16,8 +16,7 @@ namespace BRARETEC
 		void CreateBRARETECMeasurementsFileThread(ThreadSafeObservableCollection<Messung> _mymeasurements, String strFilename, DateTime dt_start, DateTime dt_end, String strSerial)
 		{
 			openworksheet();
-			xlWorkSheet.Cells[1, 1] = "Seriennummer";
-			xlWorkSheet.Cells[1, 2] = strSerial;
+			writerow(1, "Seriennummer", strSerial);
 			writerow(2, "EEPROM-Index", "Zeit", "SAK 254", "SSK 550", "SSK 264", "CSB", "BSB", "Temperatur", "WV-Nummer", "Fehler");
 			int row = 3;
 			foreach (Messung mymeasurement in _mymeasurements)
