@@ -639,6 +639,7 @@ namespace BRARETEC
                         string line = _myAppview.hex_fw_file[_myAppview.FW_currentline];
                         if (line.Length < 9)
                         {
+                            _myAppview.FW_linesuccess = true;
                             continue;
                         }
 
@@ -2653,7 +2654,7 @@ namespace BRARETEC
                             }
                         }
                         add_order_queue("EVENTRECORDER," + i.ToString() + ";", "EVENTRECORDER," + i.ToString(), ",");
-                        _myAppview.BRARETECEventrecorderprogress = (int)(((float)i / (float)endidx - startidx) * 1000);
+                        _myAppview.BRARETECEventrecorderprogress = (int)(((float)(i - startidx) / (float)(endidx - startidx)) * 1000);
                     }
                 }
             }
