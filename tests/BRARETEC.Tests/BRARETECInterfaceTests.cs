@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using BRARETEC;
 using Xunit;
 
@@ -73,6 +76,53 @@ namespace BRARETEC.Tests
         public void Commands_are_refused_while_no_port_is_open()
         {
             Assert.False(new BRARETECInterface().add_order_queue("FWVERSION,VALUE;", "FWVERSION"));
+        }
+
+        [Fact]
+        public void A_firmware_file_flashes_to_the_end_past_short_and_non_data_lines()
+        {
+            BRARETECInterface braretec = new BRARETECInterface();
+            braretec._myAppview.serialportopen = true;
+            braretec._myAppview.hex_fw_file.AddRange(new[] { ":0400000001020304F2", "", ":020000040000FA", ":0400040005060708DA", ":00000001FF" });
+            ManualResetEvent done = new ManualResetEvent(false);
+            braretec.FWUpdatedoneEvent += () => done.Set();
+            List<order> orders = (List<order>)typeof(BRARETECInterface).GetField("_myorders", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(braretec);
+            List<string> sent = new List<string>();
+
+            braretec.startfwdownload();
+            // play the serial thread: the device echoes every order
+            DateTime deadline = DateTime.Now.AddSeconds(5);
+            while (!done.WaitOne(10) && DateTime.Now < deadline)
+            {
+                if (orders.Count > 0)
+                {
+                    order current = orders[0];
+                    sent.Add(current.strorder);
+                    orders.RemoveAt(0);
+                    if (current.isfworder)
+                    {
+                        braretec._myAppview.FW_linesuccess = true;
+                    }
+                }
+            }
+            sent.AddRange(orders.Select(o => o.strorder));
+            braretec._myAppview.serialportopen = false;
+
+            Assert.True(done.WaitOne(0));
+            Assert.Equal(new[] { "FW,ER;", "FW,HEX,:0400000001020304F2;", "FW,HEX,:0400040005060708DA;", "FW,RST;" }, sent);
+        }
+
+        [Fact]
+        public void Modem_replies_add_their_text_until_cleared()
+        {
+            BRARETECInterface braretec = new BRARETECInterface();
+
+            updatestatus(braretec, "MODEM,DATA,AT+OK;");
+            updatestatus(braretec, "MODEM,AUTODATA,RING;");
+            Assert.Equal("AT+OKRING", braretec._myAppview.modemoutput);
+
+            braretec.clearmodemoutput();
+            Assert.Equal("", braretec._myAppview.modemoutput);
         }
     }
 }
