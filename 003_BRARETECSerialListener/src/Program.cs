@@ -27,25 +27,20 @@ namespace BRARETECSerialListener
 
         public BRARETECListener()
         {
-            // The listener thread starts before the registry lookup below, so the first probes run
-            // while the executable path may still be empty.
-            Listenerthread = new Thread(new ThreadStart(ListenerThread));
-            Listenerthread.Start();
-
             // Get the exe path of BRARETEC Simple Data Export
            
             try {
                 Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, System.Environment.MachineName, Microsoft.Win32.RegistryView.Registry64);
                 Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key2 = BRARETEC_REG_dataexport_key.OpenSubKey("Software\\tordenex Gmbh\\BRARETEC Dataexporter");
-                strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECSimpleDataExport");
+                strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECSimpleDataExport") ?? throw new KeyNotFoundException("BRARETECSimpleDataExport");
             }
             catch {
-                // A missing key makes OpenSubKey return null and GetValue throw, which falls
-                // through to the 32-bit WOW6432Node location.
+                // A missing key makes OpenSubKey return null and GetValue throw, and a missing
+                // value throws below; both fall through to the 32-bit WOW6432Node location.
                 try {
                     Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, System.Environment.MachineName, Microsoft.Win32.RegistryView.Registry64);
                     Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key2 = BRARETEC_REG_dataexport_key.OpenSubKey("Software\\WOW6432Node\\tordenex Gmbh\\BRARETEC Dataexporter");
-                    strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECSimpleDataExport");
+                    strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECSimpleDataExport") ?? throw new KeyNotFoundException("BRARETECSimpleDataExport");
                 }
                 catch { }
             }
@@ -56,7 +51,7 @@ namespace BRARETECSerialListener
                 try {
                     Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, System.Environment.MachineName, Microsoft.Win32.RegistryView.Registry64);
                     Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key2 = BRARETEC_REG_dataexport_key.OpenSubKey("Software\\tordenex Gmbh\\BRARETEC Kommunikationstool");
-                    strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECReader");
+                    strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECReader") ?? throw new KeyNotFoundException("BRARETECReader");
                 }
                 catch
                 {
@@ -64,11 +59,16 @@ namespace BRARETECSerialListener
                     {
                         Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key = Microsoft.Win32.RegistryKey.OpenRemoteBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, System.Environment.MachineName, Microsoft.Win32.RegistryView.Registry64);
                         Microsoft.Win32.RegistryKey BRARETEC_REG_dataexport_key2 = BRARETEC_REG_dataexport_key.OpenSubKey("Software\\WOW6432Node\\tordenex Gmbh\\BRARETEC Kommunikationstool");
-                        strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECReader");
+                        strMyDatacollectorExe = (string)BRARETEC_REG_dataexport_key2.GetValue("BRARETECReader") ?? throw new KeyNotFoundException("BRARETECReader");
                     }
                     catch { }
                 }
             }
+
+            // The listener thread starts after the registry lookup, so the first probes already
+            // have the executable path.
+            Listenerthread = new Thread(new ThreadStart(ListenerThread));
+            Listenerthread.Start();
         }
 
         private void ListenerThread()
@@ -112,7 +112,7 @@ namespace BRARETECSerialListener
 
         private bool checkport(string strPortName)
         {
-            System.IO.Ports.SerialPort _port;
+            System.IO.Ports.SerialPort _port = null;
             string strAnswer = "";
             bool boolValidBRARETECPort = false;
             string strSWVERSION = "";
@@ -183,7 +183,12 @@ namespace BRARETECSerialListener
             catch (Exception ex)
             {
                 // Any failure, such as a port in use or an open error, is treated as "not a
-                // device" and is not retried until the port reappears.
+                // device" and is not retried until the port reappears. The port is closed, and a
+                // device that answered but could not be handed on is reported.
+                if (_port != null)
+                    _port.Close();
+                if (boolValidBRARETECPort)
+                    Console.WriteLine(strPortName + ": " + ex.Message);
                 return false;
             }
             return boolValidBRARETECPort;
