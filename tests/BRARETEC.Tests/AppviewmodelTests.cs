@@ -50,6 +50,11 @@ namespace BRARETEC.Tests
             XmlNode measurement = doc.SelectSingleNode("BRARETEC/Parameter/Measurement");
             measurement.RemoveChild(measurement.SelectSingleNode("UVPreheating"));
             doc.SelectSingleNode("BRARETEC/Parameter/ResultCalculation/CSBGain").Attributes["Value"].InnerText = "viel";
+            doc.SelectSingleNode("BRARETEC/Service/Serviceparameter/Servicewarnings").Attributes["Days"].InnerText = "viel";
+            XmlNode resultdisplay = doc.SelectSingleNode("BRARETEC/Settings/Individualization/Resultdisplay");
+            resultdisplay.Attributes["Line1"].InnerText = "viel";
+            resultdisplay.Attributes["Line2"].InnerText = "2";
+            doc.SelectSingleNode("BRARETEC/Settings/Individualization/Splashscreentext").Attributes.RemoveNamedItem("Line1");
             doc.Save(file);
 
             view.importparamsfromXML(file);
@@ -59,6 +64,31 @@ namespace BRARETEC.Tests
             Assert.Null(view._Parametermatch.MATCH_UV_preheating);
             Assert.Null(view._XMLParameter.PARAM_CSB_GAIN);
             Assert.Null(view._Parametermatch.MATCH_CSB_GAIN);
+            // one bad or missing attribute leaves its neighbours read
+            Assert.Null(view._XMLParameter.PARAM_SERVICE_WARNING_DAYS_LIMIT);
+            Assert.Equal((ushort?)500, view._XMLParameter.PARAM_SERVICE_WARNINGLIMIT);
+            Assert.Null(view._XMLParameter.PARAM_RESULT_LINE1);
+            Assert.Equal((ushort?)2, view._XMLParameter.PARAM_RESULT_LINE2);
+            Assert.Null(view._XMLParameter.LCD_Text_0_0);
+            Assert.Equal("Klaerwerk Nord", view._XMLParameter.LCD_Text_0_1);
+        }
+
+        [Fact]
+        public void A_file_without_a_section_leaves_only_that_sections_settings_unset()
+        {
+            string file = Path.GetTempFileName();
+            Appviewmodel view = exportdeviceparameters(file);
+            XmlDocument doc = new XmlDocument();
+            doc.Load(file);
+            XmlNode braretec = doc.SelectSingleNode("BRARETEC");
+            braretec.RemoveChild(braretec.SelectSingleNode("Settings"));
+            doc.Save(file);
+
+            view.importparamsfromXML(file);
+            File.Delete(file);
+
+            Assert.Null(view._XMLParameter.LCD_Text_0_1);
+            Assert.Equal((uint?)30, view._XMLParameter.PARAM_UV_preheating);
         }
 
         [Fact]

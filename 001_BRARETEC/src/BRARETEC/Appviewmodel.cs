@@ -1339,16 +1339,17 @@ namespace BRARETEC
             doc.Load(str_filename);
 
             // The path is relative to the document, so the root element must be named BRARETEC.
-            XmlNode braretec = doc.SelectSingleNode("BRARETEC");
-            XmlNode parameter = braretec.SelectSingleNode("Parameter");
-            XmlNode service = braretec.SelectSingleNode("Service");
-            XmlNode settings = braretec.SelectSingleNode("Settings");
-            XmlNode measurement  = parameter.SelectSingleNode("Measurement");
-            XmlNode calculation = parameter.SelectSingleNode("ResultCalculation");
-            XmlNode limits = parameter.SelectSingleNode("ResultLimits");
-            XmlNode individualization = settings.SelectSingleNode("Individualization");
-            XmlNode cloud = settings.SelectSingleNode("Cloud");
-            XmlNode serviceparams = service.SelectSingleNode("Serviceparameter");
+            // A missing root or section stands in as an empty element, so its parameters stay null.
+            XmlNode braretec = doc.SelectSingleNode("BRARETEC") ?? doc.CreateElement("BRARETEC");
+            XmlNode parameter = braretec.SelectSingleNode("Parameter") ?? doc.CreateElement("Parameter");
+            XmlNode service = braretec.SelectSingleNode("Service") ?? doc.CreateElement("Service");
+            XmlNode settings = braretec.SelectSingleNode("Settings") ?? doc.CreateElement("Settings");
+            XmlNode measurement  = parameter.SelectSingleNode("Measurement") ?? doc.CreateElement("Measurement");
+            XmlNode calculation = parameter.SelectSingleNode("ResultCalculation") ?? doc.CreateElement("ResultCalculation");
+            XmlNode limits = parameter.SelectSingleNode("ResultLimits") ?? doc.CreateElement("ResultLimits");
+            XmlNode individualization = settings.SelectSingleNode("Individualization") ?? doc.CreateElement("Individualization");
+            XmlNode cloud = settings.SelectSingleNode("Cloud") ?? doc.CreateElement("Cloud");
+            XmlNode serviceparams = service.SelectSingleNode("Serviceparameter") ?? doc.CreateElement("Serviceparameter");
             XmlNode paramnode = null;
             //Parameter node
             paramnode = measurement.SelectSingleNode("UVPreheating");
@@ -1565,8 +1566,10 @@ namespace BRARETEC
             paramnode = serviceparams.SelectSingleNode("Servicewarnings");
             if (paramnode != null)
             {
-                try{ _XMLParameter.PARAM_SERVICE_WARNING_DAYS_LIMIT = Convert.ToUInt16(paramnode.Attributes["Days"].InnerText); _XMLParameter.PARAM_SERVICE_WARNINGLIMIT = Convert.ToUInt16(paramnode.Attributes["Measurements"].InnerText); }
-                catch { }
+                try{ _XMLParameter.PARAM_SERVICE_WARNING_DAYS_LIMIT = Convert.ToUInt16(paramnode.Attributes["Days"].InnerText); }
+                catch { _XMLParameter.PARAM_SERVICE_WARNING_DAYS_LIMIT = null; }
+                try{ _XMLParameter.PARAM_SERVICE_WARNINGLIMIT = Convert.ToUInt16(paramnode.Attributes["Measurements"].InnerText); }
+                catch { _XMLParameter.PARAM_SERVICE_WARNINGLIMIT = null; }
             }
             else
             {
@@ -1582,10 +1585,10 @@ namespace BRARETEC
             {
                 try {
                     // Texts are taken as written, with no conversion. An empty attribute gives an
-                    // empty string, not null.
-                    _XMLParameter.LCD_Text_0_0 = paramnode.Attributes["Line1"].InnerText;
-                    _XMLParameter.LCD_Text_0_1 = paramnode.Attributes["Line2"].InnerText;
-                    _XMLParameter.LCD_Text_0_2 = paramnode.Attributes["Line3"].InnerText;
+                    // empty string, a missing one null.
+                    _XMLParameter.LCD_Text_0_0 = paramnode.Attributes["Line1"]?.InnerText;
+                    _XMLParameter.LCD_Text_0_1 = paramnode.Attributes["Line2"]?.InnerText;
+                    _XMLParameter.LCD_Text_0_2 = paramnode.Attributes["Line3"]?.InnerText;
                 }
                 catch { }
             }
@@ -1627,13 +1630,11 @@ namespace BRARETEC
             paramnode = individualization.SelectSingleNode("Resultdisplay");
             if (paramnode != null)
             {
-                try
-                {
-                    // Both result lines come from one element, as written by exportparamstoXML.
-                    _XMLParameter.PARAM_RESULT_LINE1 = Convert.ToUInt16(paramnode.Attributes["Line1"].InnerText);
-                    _XMLParameter.PARAM_RESULT_LINE2 = Convert.ToUInt16(paramnode.Attributes["Line2"].InnerText);
-                }
-                catch { }
+                // Both result lines come from one element, as written by exportparamstoXML.
+                try { _XMLParameter.PARAM_RESULT_LINE1 = Convert.ToUInt16(paramnode.Attributes["Line1"].InnerText); }
+                catch { _XMLParameter.PARAM_RESULT_LINE1 = null; }
+                try { _XMLParameter.PARAM_RESULT_LINE2 = Convert.ToUInt16(paramnode.Attributes["Line2"].InnerText); }
+                catch { _XMLParameter.PARAM_RESULT_LINE2 = null; }
             }
             else
             {
