@@ -20,6 +20,15 @@ namespace BRARETEC.Tests
         }
 
         [Fact]
+        public void Text_before_the_marker_is_dropped_with_it()
+        {
+            BRARETECRecorderRecord record = new BRARETECRecorderRecord("xxEVENTRECORDER,5,23,4,17,10,30,15,1,0,0;");
+
+            Assert.Equal(5u, record.BRARETEC_Eventrecorder_Index);
+            Assert.Equal(new DateTime(2023, 4, 17, 10, 30, 15), record.BRARETEC_Eventrecorder_Datetime);
+        }
+
+        [Fact]
         public void A_line_with_an_impossible_date_is_refused()
         {
             Assert.False(new BRARETECRecorderRecord().parserecordstring("EVENTRECORDER,5,23,13,17,10,30,15,25,1500,1750;"));

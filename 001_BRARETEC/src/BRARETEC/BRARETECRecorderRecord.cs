@@ -109,11 +109,11 @@ public class BRARETECRecorderRecord : INotifyPropertyChanged
 		bool success=true;
 		
 		tmpindex = BRARETECEventRecordString.IndexOf("EVENTRECORDER,");
-		// 14 is the length of "EVENTRECORDER,", so the Substring keeps only the text after the
-		// marker.
+		// 14 is the length of "EVENTRECORDER,". Together with the prefix cut below, the Substrings
+		// keep only the text after the marker.
 		if(tmpindex>=0 && BRARETECEventRecordString.Length > 14)
 		{
-			BRARETECEventRecordString = BRARETECEventRecordString.Substring(tmpindex+14);
+			BRARETECEventRecordString = BRARETECEventRecordString.Substring(14);
 		}
 		else
 		{
@@ -222,23 +222,23 @@ public class BRARETECRecorderRecord : INotifyPropertyChanged
 		// convert them
 		if(i_Eventcode == BRARETEC_EVENT_TYPE.BRARETEC_EVENT_PARAM_CHANGE_CALC_CSB_GAIN)
 		{
-			f_newVal = f_newVal / 1000;
-			f_oldVal = f_oldVal / 1000;
+			BRARETEC_Eventrecorder_newVal = f_newVal / 1000;
+			BRARETEC_Eventrecorder_oldVal = f_oldVal / 1000;
 		}
 		else if(i_Eventcode == BRARETEC_EVENT_TYPE.BRARETEC_EVENT_PARAM_CHANGE_CALC_CSB_OFFSET)
 		{
-			f_newVal = f_newVal / 100;
-			f_oldVal = f_oldVal / 100;
+			BRARETEC_Eventrecorder_newVal = f_newVal / 100;
+			BRARETEC_Eventrecorder_oldVal = f_oldVal / 100;
 		}
 		else if(i_Eventcode == BRARETEC_EVENT_TYPE.BRARETEC_EVENT_PARAM_CHANGE_CALC_BSB_GAIN)
 		{
-			f_newVal = f_newVal / 1000;
-			f_oldVal = f_oldVal / 1000;
+			BRARETEC_Eventrecorder_newVal = f_newVal / 1000;
+			BRARETEC_Eventrecorder_oldVal = f_oldVal / 1000;
 		}
 		else if(i_Eventcode == BRARETEC_EVENT_TYPE.BRARETEC_EVENT_PARAM_CHANGE_CALC_BSB_OFFSET)
 		{
-			f_newVal = f_newVal / 100;
-			f_oldVal = f_oldVal / 100;
+			BRARETEC_Eventrecorder_newVal = f_newVal / 100;
+			BRARETEC_Eventrecorder_oldVal = f_oldVal / 100;
 		}
 		return success;
 	}
