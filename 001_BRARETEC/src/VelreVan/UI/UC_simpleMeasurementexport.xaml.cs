@@ -56,8 +56,8 @@ namespace VelreVan.UI
         #region Export BRARETEC Measurements
 
         /// <summary>
-        /// FileOk handler, called after the user confirms a file name. SelectedDate.Value throws if
-        /// a date picker was cleared. The whole measurement list is passed along with the chosen
+        /// FileOk handler, called after the user confirms a file name. A cleared date picker leaves
+        /// that end of the range open. The whole measurement list is passed along with the chosen
         /// range and the serial number.
         /// </summary>
         public void ExportBRARETECMeasurements(object sender, System.ComponentModel.CancelEventArgs e)
@@ -66,8 +66,8 @@ namespace VelreVan.UI
             DateTime dt_fromdate;
             DateTime dt_todate;
 
-            dt_fromdate = dp_fromdate.SelectedDate.Value;
-            dt_todate = dp_todate.SelectedDate.Value;
+            dt_fromdate = dp_fromdate.SelectedDate ?? DateTime.MinValue;
+            dt_todate = dp_todate.SelectedDate ?? DateTime.MaxValue;
             
             this._myBRARETECInterface._myAppview.Excel.CreateBRARETECMeasurementsFile(this._myBRARETECInterface._myAppview._myMeasurements, saveFileDialog_BRARETECData.FileName.ToString(), dt_fromdate, dt_todate, _myBRARETECInterface._myAppview.Seriennummer);
         }
