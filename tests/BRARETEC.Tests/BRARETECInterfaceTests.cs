@@ -20,6 +20,11 @@ namespace BRARETEC.Tests
             typeof(BRARETECInterface).GetMethod("updatestatus", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(braretec, new object[] { reply });
         }
 
+        static List<order> queuedorders(BRARETECInterface braretec)
+        {
+            return (List<order>)typeof(BRARETECInterface).GetField("_myorders", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(braretec);
+        }
+
         [Fact]
         public void A_stored_measurement_reply_adds_its_measurement_once()
         {
@@ -86,7 +91,7 @@ namespace BRARETEC.Tests
             braretec._myAppview.hex_fw_file.AddRange(new[] { ":0400000001020304F2", "", ":020000040000FA", ":0400040005060708DA", ":00000001FF" });
             ManualResetEvent done = new ManualResetEvent(false);
             braretec.FWUpdatedoneEvent += () => done.Set();
-            List<order> orders = (List<order>)typeof(BRARETECInterface).GetField("_myorders", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(braretec);
+            List<order> orders = queuedorders(braretec);
             List<string> sent = new List<string>();
 
             braretec.startfwdownload();
@@ -110,6 +115,52 @@ namespace BRARETEC.Tests
 
             Assert.True(done.WaitOne(0));
             Assert.Equal(new[] { "FW,ER;", "FW,HEX,:0400000001020304F2;", "FW,HEX,:0400040005060708DA;", "FW,RST;" }, sent);
+        }
+
+        [Fact]
+        public void The_measurement_read_asks_the_store_once_at_a_time_and_ends_when_the_port_closes()
+        {
+            BRARETECInterface braretec = new BRARETECInterface();
+            braretec._myAppview.serialportopen = true;
+            List<order> orders = queuedorders(braretec);
+
+            braretec.read_measurements_from_eeprom(0, 606, true);
+            Thread.Sleep(500);
+            int queued = orders.Count;
+            braretec._myAppview.serialportopen = false;
+            DateTime deadline = DateTime.Now.AddSeconds(2);
+            while (braretec._myAppview.measurementthreadrunning && DateTime.Now < deadline)
+            {
+                Thread.Sleep(10);
+            }
+            bool running = braretec._myAppview.measurementthreadrunning;
+            braretec.abortCollectMeasurements();
+
+            Assert.Equal(3, queued);
+            Assert.False(running);
+        }
+
+        [Fact]
+        public void Orders_queued_from_two_threads_at_once_are_all_kept()
+        {
+            BRARETECInterface braretec = new BRARETECInterface();
+            braretec._myAppview.serialportopen = true;
+            List<order> orders = queuedorders(braretec);
+            ThreadStart queue = () =>
+            {
+                for (int i = 0; i < 100000; i++)
+                {
+                    braretec.add_order_queue("ADC1,VALUE;", "ADC1,", ";");
+                }
+            };
+            Thread other = new Thread(queue);
+
+            other.Start();
+            queue();
+            other.Join();
+            braretec._myAppview.serialportopen = false;
+
+            Assert.Equal(200000, orders.Count);
         }
 
         [Fact]

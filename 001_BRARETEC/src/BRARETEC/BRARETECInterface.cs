@@ -147,7 +147,7 @@ namespace BRARETEC
         public void closeserial()
         {
             _myAppview.serialportopen = false;
-            if (Seriallistener != null)
+            if (Seriallistener != null && Seriallistener != Thread.CurrentThread)
             {
                 Seriallistener.Abort();
                 do
@@ -190,7 +190,10 @@ namespace BRARETEC
                     default: break;
                 }
 
-                _myorders.Add(postorder);
+                lock (_myorders)
+                {
+                    _myorders.Add(postorder);
+                }
                 return true;
             }
 
@@ -255,6 +258,7 @@ namespace BRARETEC
                 int retvalue;
 
                 strline = reader.ReadToEnd();
+                reader.Close();
                 retvalue = strline.IndexOf(sfilename);
 
                 if (retvalue > 0)
@@ -410,6 +414,7 @@ namespace BRARETEC
                 string strline = "";
                 int retvalue;
                 strline = reader.ReadToEnd();
+                reader.Close();
                 retvalue = strline.IndexOf(strFilename);
 
                 if (retvalue > 0)
@@ -518,8 +523,12 @@ namespace BRARETEC
             {
 
                 client.DownloadProgressChanged += (o, e) => _myAppview.FW_Percent_online = Convert.ToUInt32(e.ProgressPercentage * 10);
-                client.DownloadFileCompleted += delegate
+                client.DownloadFileCompleted += (o, e) =>
                 {
+                    if (e.Error != null || e.Cancelled)
+                    {
+                        return;
+                    }
                     Stream file = new FileStream(fileName, FileMode.Open);
                     _myAppview.hex_fw_file.Clear();
                     using (StreamReader reader = new StreamReader(file))
@@ -557,8 +566,12 @@ namespace BRARETEC
             {
 
                 client.DownloadProgressChanged += (o, e) => _myAppview.Tool_Percent_online=Convert.ToUInt32( e.ProgressPercentage * 10);
-                client.DownloadFileCompleted += delegate
+                client.DownloadFileCompleted += (o, e) =>
                 {
+                    if (e.Error != null || e.Cancelled)
+                    {
+                        return;
+                    }
                     closeserial();
                     System.Diagnostics.Process.Start(fileName);
                 };
@@ -2569,7 +2582,7 @@ namespace BRARETEC
             add_order_queue("EEPROM,ELEMENTS,VALUE;", "EEPROM,ELEMENTS", ";");
             add_order_queue("SERIAL,VALUE;", "SERIAL,", ";");
 
-            while (_myAppview.EEPROMElements == -1 || _myAppview.EEPROMCurrent == -1) { Thread.Sleep(100); add_order_queue("EEPROM,CURRENT,VALUE;", "EEPROM,CURRENT", ";"); add_order_queue("EEPROM,ELEMENTS,VALUE;", "EEPROM,ELEMENTS", ";"); add_order_queue("SERIAL,VALUE;", "SERIAL,", ";"); }
+            while (_myAppview.EEPROMElements == -1 || _myAppview.EEPROMCurrent == -1) { Thread.Sleep(100); if (_myAppview.serialportopen == false) { _myAppview.measurementthreadrunning = false; return; } if (_myorders.Count == 0) { add_order_queue("EEPROM,CURRENT,VALUE;", "EEPROM,CURRENT", ";"); add_order_queue("EEPROM,ELEMENTS,VALUE;", "EEPROM,ELEMENTS", ";"); add_order_queue("SERIAL,VALUE;", "SERIAL,", ";"); } }
             for (int j = 0; j <= _myAppview.EEPROMElements; j++)
             {
                 if (_myAppview.serialportopen == false)
@@ -2694,7 +2707,7 @@ namespace BRARETEC
             }
 
 
-            while (_myserialPort.IsOpen && _myAppview.serialportopen == true)
+            while (_myAppview.serialportopen == true && _myserialPort.IsOpen)
             {
                 {
 
@@ -2746,7 +2759,10 @@ namespace BRARETEC
 
                                 if (retvalue2 >= 0)
                                 {
-                                    _myorders.RemoveAt(0);
+                                    lock (_myorders)
+                                    {
+                                        _myorders.RemoveAt(0);
+                                    }
                                     orderrunning = false;
                                     _myAppview.frames_recieved++;
                                 }
@@ -2764,7 +2780,10 @@ namespace BRARETEC
                                     serialinput = "";
                                 }
 
-                                _myorders.RemoveAt(0);
+                                lock (_myorders)
+                                {
+                                    _myorders.RemoveAt(0);
+                                }
                                 orderrunning = false;
                                 _myAppview.frames_recieved++;
 
@@ -2800,7 +2819,10 @@ namespace BRARETEC
                                     _myAppview.FW_lineerror = true;
                                 }
 
-                                _myorders.RemoveAt(0);
+                                lock (_myorders)
+                                {
+                                    _myorders.RemoveAt(0);
+                                }
                                 orderrunning = false;
                             }
                         }
