@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Xml;
 using BRARETEC;
@@ -17,6 +18,20 @@ namespace BRARETEC.Tests
             view._Deviceparameter.LCD_Text_0_1 = "Klaerwerk Nord";
             view._Deviceparameter.PARAM_WVNumberactive = true;
             view.exportparamstoXML(file);
+            return view;
+        }
+
+        static Appviewmodel importchangedfile(Action<XmlDocument> change)
+        {
+            string file = Path.GetTempFileName();
+            Appviewmodel view = exportdeviceparameters(file);
+            XmlDocument doc = new XmlDocument();
+            doc.Load(file);
+            change(doc);
+            doc.Save(file);
+
+            view.importparamsfromXML(file);
+            File.Delete(file);
             return view;
         }
 
@@ -43,22 +58,17 @@ namespace BRARETEC.Tests
         [Fact]
         public void A_missing_element_or_a_value_that_does_not_convert_leaves_the_setting_unset()
         {
-            string file = Path.GetTempFileName();
-            Appviewmodel view = exportdeviceparameters(file);
-            XmlDocument doc = new XmlDocument();
-            doc.Load(file);
-            XmlNode measurement = doc.SelectSingleNode("BRARETEC/Parameter/Measurement");
-            measurement.RemoveChild(measurement.SelectSingleNode("UVPreheating"));
-            doc.SelectSingleNode("BRARETEC/Parameter/ResultCalculation/CSBGain").Attributes["Value"].InnerText = "viel";
-            doc.SelectSingleNode("BRARETEC/Service/Serviceparameter/Servicewarnings").Attributes["Days"].InnerText = "viel";
-            XmlNode resultdisplay = doc.SelectSingleNode("BRARETEC/Settings/Individualization/Resultdisplay");
-            resultdisplay.Attributes["Line1"].InnerText = "viel";
-            resultdisplay.Attributes["Line2"].InnerText = "2";
-            doc.SelectSingleNode("BRARETEC/Settings/Individualization/Splashscreentext").Attributes.RemoveNamedItem("Line1");
-            doc.Save(file);
-
-            view.importparamsfromXML(file);
-            File.Delete(file);
+            Appviewmodel view = importchangedfile(doc =>
+            {
+                XmlNode measurement = doc.SelectSingleNode("BRARETEC/Parameter/Measurement");
+                measurement.RemoveChild(measurement.SelectSingleNode("UVPreheating"));
+                doc.SelectSingleNode("BRARETEC/Parameter/ResultCalculation/CSBGain").Attributes["Value"].InnerText = "viel";
+                doc.SelectSingleNode("BRARETEC/Service/Serviceparameter/Servicewarnings").Attributes["Days"].InnerText = "viel";
+                XmlNode resultdisplay = doc.SelectSingleNode("BRARETEC/Settings/Individualization/Resultdisplay");
+                resultdisplay.Attributes["Line1"].InnerText = "viel";
+                resultdisplay.Attributes["Line2"].InnerText = "2";
+                doc.SelectSingleNode("BRARETEC/Settings/Individualization/Splashscreentext").Attributes.RemoveNamedItem("Line1");
+            });
 
             Assert.Null(view._XMLParameter.PARAM_UV_preheating);
             Assert.Null(view._Parametermatch.MATCH_UV_preheating);
@@ -76,16 +86,7 @@ namespace BRARETEC.Tests
         [Fact]
         public void A_file_without_a_section_leaves_only_that_sections_settings_unset()
         {
-            string file = Path.GetTempFileName();
-            Appviewmodel view = exportdeviceparameters(file);
-            XmlDocument doc = new XmlDocument();
-            doc.Load(file);
-            XmlNode braretec = doc.SelectSingleNode("BRARETEC");
-            braretec.RemoveChild(braretec.SelectSingleNode("Settings"));
-            doc.Save(file);
-
-            view.importparamsfromXML(file);
-            File.Delete(file);
+            Appviewmodel view = importchangedfile(doc => doc.DocumentElement.RemoveChild(doc.DocumentElement.SelectSingleNode("Settings")));
 
             Assert.Null(view._XMLParameter.LCD_Text_0_1);
             Assert.Equal((uint?)30, view._XMLParameter.PARAM_UV_preheating);
