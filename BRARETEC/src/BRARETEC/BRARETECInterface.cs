@@ -318,43 +318,43 @@ namespace BRARETEC
                         }
                         if (strversion.Length > 0)
                         {
-                            uint onlinetemp=0;
-                            uint onlinetemp2 = 0;
-                            uint onlinetemp3 = 0;
-                            uint onlinetemp4 = 0;
+                            uint currentversion1=0;
+                            uint currentversion2 = 0;
+                            uint currentversion3 = 0;
+                            uint currentversion4 = 0;
                             if (versiondigits == 4)
                             {
-                                onlinetemp = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                                currentversion1 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                                 strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                                onlinetemp2 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                                currentversion2 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                                 strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                                onlinetemp3 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                                currentversion3 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                                 strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                                onlinetemp4 = Convert.ToUInt32(strversion);
+                                currentversion4 = Convert.ToUInt32(strversion);
                             }
                             else if (versiondigits == 2)
                             {
-                                onlinetemp = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                                currentversion1 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                                 strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                                onlinetemp2 = Convert.ToUInt32(strversion);
+                                currentversion2 = Convert.ToUInt32(strversion);
                             }
                             _myAppview.Tool_online_available = false;
-                            if (onlinetemp != 0 || onlinetemp2 != 0 || onlinetemp3 != 0)
+                            if (currentversion1 != 0 || currentversion2 != 0 || currentversion3 != 0)
                             {
 
-                                if (_myAppview.Tool_online_Version_1 > onlinetemp)
+                                if (_myAppview.Tool_online_Version_1 > currentversion1)
                                 {
                                     _myAppview.Tool_online_available = true;
                                 }
-                                else if (_myAppview.Tool_online_Version_1 == onlinetemp && _myAppview.Tool_online_Version_2 > onlinetemp2)
+                                else if (_myAppview.Tool_online_Version_1 == currentversion1 && _myAppview.Tool_online_Version_2 > currentversion2)
                                 {
                                     _myAppview.Tool_online_available = true;
                                 }
-                                else if (_myAppview.Tool_online_Version_1 == onlinetemp && _myAppview.Tool_online_Version_2 == onlinetemp2 && _myAppview.Tool_online_Version_3 > onlinetemp3)
+                                else if (_myAppview.Tool_online_Version_1 == currentversion1 && _myAppview.Tool_online_Version_2 == currentversion2 && _myAppview.Tool_online_Version_3 > currentversion3)
                                 {
                                     _myAppview.Tool_online_available = true;
                                 }
-                                else if (_myAppview.Tool_online_Version_1 == onlinetemp && _myAppview.Tool_online_Version_2 == onlinetemp2 && _myAppview.Tool_online_Version_3 == onlinetemp3 && _myAppview.Tool_online_Version_4 > onlinetemp4)
+                                else if (_myAppview.Tool_online_Version_1 == currentversion1 && _myAppview.Tool_online_Version_2 == currentversion2 && _myAppview.Tool_online_Version_3 == currentversion3 && _myAppview.Tool_online_Version_4 > currentversion4)
                                 {
                                     _myAppview.Tool_online_available = true;
                                 }
@@ -447,27 +447,27 @@ namespace BRARETEC
                         _myAppview.FW_online_available = false;
                         if (strversion.Length > 0)
                         {
-                            uint onlinetemp = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                            uint currentversion1 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                             strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                            uint onlinetemp2 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                            uint currentversion2 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                             strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                            uint onlinetemp3 = Convert.ToUInt32(strversion);
+                            uint currentversion3 = Convert.ToUInt32(strversion);
 
-                            if (onlinetemp != 0 || onlinetemp2 != 0 || onlinetemp3 != 0)
+                            if (currentversion1 != 0 || currentversion2 != 0 || currentversion3 != 0)
                             {
-                                if (_myAppview.FW_online_Version_1 > onlinetemp)
+                                if (_myAppview.FW_online_Version_1 > currentversion1)
                                 {
                                     _myAppview.FW_online_available = true;
                                 }
-                                else if (_myAppview.FW_online_Version_1 == onlinetemp)
+                                else if (_myAppview.FW_online_Version_1 == currentversion1)
                                 {
-                                    if (_myAppview.FW_online_Version_2 > onlinetemp2)
+                                    if (_myAppview.FW_online_Version_2 > currentversion2)
                                     {
                                         _myAppview.FW_online_available = true;
                                     }
-                                    else if (_myAppview.FW_online_Version_2 == onlinetemp2)
+                                    else if (_myAppview.FW_online_Version_2 == currentversion2)
                                     {
-                                        if (_myAppview.FW_online_Version_3 > onlinetemp3)
+                                        if (_myAppview.FW_online_Version_3 > currentversion3)
                                         {
                                             _myAppview.FW_online_available = true;
                                         }
@@ -688,7 +688,7 @@ namespace BRARETEC
         }
         bool analyzemeasurement(ref Messung _mymeasurement, string statusstring, bool fromeeprom = false)
         {
-            bool mismatch = true;
+            bool success = true;
             int position = statusstring.IndexOf(",");
             if (position > 0)
             {
@@ -697,7 +697,7 @@ namespace BRARETEC
                     _mymeasurement.MEASUREMENT_ADC_probe_LED = System.Convert.ToInt32(statusstring.Substring(0, position));
                 }
                 catch (Exception ) 
-                { mismatch = false;};
+                { success = false;};
                 statusstring = statusstring.Substring(position + 1);
             }
             position = statusstring.IndexOf(",");
@@ -709,7 +709,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 };
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -724,7 +724,7 @@ namespace BRARETEC
                     }
                     catch (Exception ) 
                     {
-                        mismatch = false; 
+                        success = false; 
                     }
                     statusstring = statusstring.Substring(position + 1);
                 }
@@ -739,7 +739,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false; ;
+                    success = false; ;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -752,7 +752,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -765,7 +765,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -778,7 +778,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -791,7 +791,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -804,7 +804,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -817,7 +817,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -830,7 +830,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -851,7 +851,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -864,7 +864,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -877,7 +877,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -890,7 +890,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -903,7 +903,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -916,7 +916,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -926,7 +926,7 @@ namespace BRARETEC
             }
             catch (Exception ) 
             { 
-                mismatch = false;
+                success = false;
             }
             position = statusstring.IndexOf(",");
             if (position > 0)
@@ -937,7 +937,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -950,7 +950,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -968,7 +968,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -982,12 +982,12 @@ namespace BRARETEC
                         _mymeasurement.MEASUREMENT_tempvalue = Convert.ToUInt32(statusstring.Substring(0, position));
                         if (_mymeasurement.MEASUREMENT_tempvalue != 66)
                         {
-                            mismatch = false;
+                            success = false;
                         }
                     }
                     catch (Exception ) 
                     {
-                        mismatch = false;
+                        success = false;
                     }
                     statusstring = statusstring.Substring(position + 1);
                 }
@@ -1000,16 +1000,16 @@ namespace BRARETEC
                     }
                     catch (Exception ) 
                     {
-                        mismatch = false;
+                        success = false;
                     }
                     statusstring = statusstring.Substring(position + 1);
                 }
             }
-            return mismatch;
+            return success;
         }
         bool analyzemeasurementextendet(ref Messung _mymeasurement, string statusstring, bool fromeeprom = false)
         {
-            bool mismatch = true;
+            bool success = true;
             int position = statusstring.IndexOf(",");
             if (position > 0)
             {
@@ -1017,7 +1017,7 @@ namespace BRARETEC
                 {
                     _mymeasurement.MEASUREMENT_fw1 = System.Convert.ToUInt16(statusstring.Substring(0, position));
                 }
-                catch (Exception) { mismatch = false; };
+                catch (Exception) { success = false; };
                 statusstring = statusstring.Substring(position + 1);
             }
             position = statusstring.IndexOf(",");
@@ -1027,7 +1027,7 @@ namespace BRARETEC
                 {
                     _mymeasurement.MEASUREMENT_fw2 = System.Convert.ToUInt16(statusstring.Substring(0, position));
                 }
-                catch (Exception) { mismatch = false; };
+                catch (Exception) { success = false; };
                 statusstring = statusstring.Substring(position + 1);
             }
             position = statusstring.IndexOf(",");
@@ -1039,7 +1039,7 @@ namespace BRARETEC
                 }
                 catch (Exception)
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1050,7 +1050,7 @@ namespace BRARETEC
                 {
                     _mymeasurement.MEASUREMENT_ADC_probe_LED = System.Convert.ToInt32(statusstring.Substring(0, position));
                 }
-                catch (Exception) { mismatch = false; };
+                catch (Exception) { success = false; };
                 statusstring = statusstring.Substring(position + 1);
             }
             position = statusstring.IndexOf(",");
@@ -1062,7 +1062,7 @@ namespace BRARETEC
                 }
                 catch (Exception) 
                 {
-                    mismatch = false;
+                    success = false;
                 };
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1077,7 +1077,7 @@ namespace BRARETEC
                     }
                     catch (Exception)
                     {
-                        mismatch = false;
+                        success = false;
                     }
                     statusstring = statusstring.Substring(position + 1);
                 }
@@ -1092,7 +1092,7 @@ namespace BRARETEC
                 }
                 catch (Exception)
                 {
-                    mismatch = false; ;
+                    success = false; ;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1105,7 +1105,7 @@ namespace BRARETEC
                 }
                 catch (Exception)
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1118,7 +1118,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1131,7 +1131,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1144,7 +1144,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1157,7 +1157,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1170,7 +1170,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1183,7 +1183,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1204,7 +1204,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1217,7 +1217,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1230,7 +1230,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1243,7 +1243,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1256,7 +1256,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1269,7 +1269,7 @@ namespace BRARETEC
                 }
                 catch (Exception )
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1279,7 +1279,7 @@ namespace BRARETEC
             }
             catch (Exception ) 
             { 
-                mismatch = false;
+                success = false;
             }
             position = statusstring.IndexOf(",");
             if (position > 0)
@@ -1290,7 +1290,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1303,7 +1303,7 @@ namespace BRARETEC
                 }
                 catch (Exception ) 
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1320,7 +1320,7 @@ namespace BRARETEC
                 {
                     _mymeasurement.MEASUREMENT_csb_gain = System.Convert.ToSingle(statusstring.Substring(0, position)) / 1000;
                 }
-                catch (Exception) { mismatch = false; };
+                catch (Exception) { success = false; };
                 statusstring = statusstring.Substring(position + 1);
             }
             position = statusstring.IndexOf(",");
@@ -1332,7 +1332,7 @@ namespace BRARETEC
                 }
                 catch (Exception)
                 {
-                    mismatch = false;
+                    success = false;
                 }
                 statusstring = statusstring.Substring(position + 1);
             }
@@ -1349,7 +1349,7 @@ namespace BRARETEC
                 {
                     _mymeasurement.MEASUREMENT_Error = Convert.ToUInt32(statusstring.Substring(0, position));
                 }
-                catch (Exception) { mismatch = false; }
+                catch (Exception) { success = false; }
                 statusstring = statusstring.Substring(position + 1);
             }
             if (fromeeprom)
@@ -1362,12 +1362,12 @@ namespace BRARETEC
                         _mymeasurement.MEASUREMENT_tempvalue = Convert.ToUInt32(statusstring.Substring(0, position));
                         if (_mymeasurement.MEASUREMENT_tempvalue != 66)
                         {
-                            mismatch = false;
+                            success = false;
                         }
                     }
                     catch (Exception ) 
                     {
-                        mismatch = false;
+                        success = false;
                     }
                     statusstring = statusstring.Substring(position + 1);
                 }
@@ -1380,12 +1380,12 @@ namespace BRARETEC
                     }
                     catch (Exception ) 
                     {
-                        mismatch = false;
+                        success = false;
                     }
                     statusstring = statusstring.Substring(position + 1);
                 }
             }
-            return mismatch;
+            return success;
         }
         private void updatestatus(string statusstring)
         {
@@ -1511,15 +1511,15 @@ namespace BRARETEC
 
 
                         string strversion = _myAppview.FWVersionBRARETEC;
-                        uint onlinetemp = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                        uint currentversion1 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                         strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                        uint onlinetemp2 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
+                        uint currentversion2 = Convert.ToUInt32(strversion.Substring(0, strversion.IndexOf(".")));
                         strversion = strversion.Substring(strversion.IndexOf(".") + 1);
-                        uint onlinetemp3 = Convert.ToUInt32(strversion);
+                        uint currentversion3 = Convert.ToUInt32(strversion);
 
-                        if ((onlinetemp == 0)  && (onlinetemp2 <= 6) )
+                        if ((currentversion1 == 0)  && (currentversion2 <= 6) )
                         {
-                            if ((onlinetemp3 <= 4)  || (onlinetemp2 < 6))
+                            if ((currentversion3 <= 4)  || (currentversion2 < 6))
                             {
                                 _myAppview.FWTypeBRARETEC = "BRARETEC-M";
                             }
@@ -1561,8 +1561,7 @@ namespace BRARETEC
                 {
                     try
                     {
-                        int value = Convert.ToInt32(statusstring.Substring(0, retvalue));
-                        _myAppview.ADC1value = value;
+                        _myAppview.ADC1value = Convert.ToInt32(statusstring.Substring(0, retvalue));
 
                     }
                     catch (Exception )
@@ -1580,8 +1579,7 @@ namespace BRARETEC
                 {
                     try
                     {
-                        int value = Convert.ToInt32(statusstring.Substring(0, retvalue));
-                        _myAppview.ADC2value = value;
+                        _myAppview.ADC2value = Convert.ToInt32(statusstring.Substring(0, retvalue));
 
                     }
                     catch (Exception )
@@ -1599,8 +1597,7 @@ namespace BRARETEC
                 {
                     try
                     {
-                        int value = Convert.ToInt32(statusstring.Substring(0, retvalue));
-                        _myAppview.ADC3value = value;
+                        _myAppview.ADC3value = Convert.ToInt32(statusstring.Substring(0, retvalue));
 
                     }
                     catch (Exception )
@@ -1637,37 +1634,32 @@ namespace BRARETEC
                         retvalue = statusstring.IndexOf(",");
                         if (retvalue > 0)
                         {
-                            uint value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview.year = value;
+                            _myAppview.year = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                             statusstring = statusstring.Substring(retvalue + 1);
 
                         }
                         retvalue = statusstring.IndexOf(",");
                         if (retvalue > 0)
                         {
-                            uint value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview.month = value;
+                            _myAppview.month = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                             statusstring = statusstring.Substring(retvalue + 1);
                         }
                         retvalue = statusstring.IndexOf(",");
                         if (retvalue > 0)
                         {
-                            uint value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview.day = value;
+                            _myAppview.day = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                             statusstring = statusstring.Substring(retvalue + 1);
                         }
                         retvalue = statusstring.IndexOf(",");
                         if (retvalue > 0)
                         {
-                            uint value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview.hour = value;
+                            _myAppview.hour = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                             statusstring = statusstring.Substring(retvalue + 1);
                         }
                         retvalue = statusstring.IndexOf(",");
                         if (retvalue > 0)
                         {
-                            uint value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview.minute = value;
+                            _myAppview.minute = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                             statusstring = statusstring.Substring(retvalue + 1);
                         }
                         retvalue = statusstring.IndexOf(",");
@@ -1677,8 +1669,7 @@ namespace BRARETEC
                         }
                         if (retvalue > 0)
                         {
-                            uint value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview.second = value;
+                            _myAppview.second = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                         }
                     }
                     catch (Exception ) { }
@@ -1694,8 +1685,7 @@ namespace BRARETEC
                 {
                     try
                     {
-                        UInt16 value = Convert.ToUInt16(statusstring.Substring(0, retvalue));
-                        _myAppview._Deviceparameter.CloudID = value;
+                        _myAppview._Deviceparameter.CloudID = Convert.ToUInt16(statusstring.Substring(0, retvalue));
                     }
                     catch (Exception )
                     {
@@ -1799,8 +1789,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt32 value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_UV_preheating = value;
+                            _myAppview._Deviceparameter.PARAM_UV_preheating = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) { }
                     }
@@ -1814,8 +1803,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt32 value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_UV_measurementdly = value;
+                            _myAppview._Deviceparameter.PARAM_UV_measurementdly = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception )
                         {
@@ -1832,8 +1820,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt32 value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_LED_measurementdly = value;
+                            _myAppview._Deviceparameter.PARAM_LED_measurementdly = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception )
                         {
@@ -1849,8 +1836,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt32 value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_P1_ontime = value;
+                            _myAppview._Deviceparameter.PARAM_P1_ontime = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) 
                         {
@@ -1866,8 +1852,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt32 value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_P2_ontime = value;
+                            _myAppview._Deviceparameter.PARAM_P2_ontime = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) 
                         {
@@ -1883,8 +1868,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
-                            _myAppview._Deviceparameter.PARAM_CSB_GAIN = value;
+                            _myAppview._Deviceparameter.PARAM_CSB_GAIN = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
                         }
                         catch (Exception ) 
                         {
@@ -1900,8 +1884,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
-                            _myAppview._Deviceparameter.PARAM_BSB_GAIN = value;
+                            _myAppview._Deviceparameter.PARAM_BSB_GAIN = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
                         }
                         catch (Exception ) 
                         {
@@ -1917,8 +1900,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
-                            _myAppview._Deviceparameter.PARAM_SSK254_GAIN = value;
+                            _myAppview._Deviceparameter.PARAM_SSK254_GAIN = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
                         }
                         catch (Exception ) 
                         {
@@ -1934,8 +1916,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
-                            _myAppview._Deviceparameter.PARAM_SSK550_GAIN = value;
+                            _myAppview._Deviceparameter.PARAM_SSK550_GAIN = Convert.ToSingle(statusstring.Substring(0, retvalue))/1000;
                         }
                         catch (Exception ) 
                         {
@@ -1952,8 +1933,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
-                            _myAppview._Deviceparameter.PARAM_CSB_OFFSET = value;
+                            _myAppview._Deviceparameter.PARAM_CSB_OFFSET = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
                         }
                         catch (Exception ) {
                         }
@@ -1968,8 +1948,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
-                            _myAppview._Deviceparameter.PARAM_BSB_OFFSET = value;
+                            _myAppview._Deviceparameter.PARAM_BSB_OFFSET = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
                         }
                         catch (Exception ) 
                         {
@@ -1985,8 +1964,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
-                            _myAppview._Deviceparameter.PARAM_SAK254_MAX_LIMIT = value;
+                            _myAppview._Deviceparameter.PARAM_SAK254_MAX_LIMIT = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
                         }
                         catch (Exception ) 
                         {
@@ -2002,8 +1980,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
-                            _myAppview._Deviceparameter.PARAM_CSB_MAX_LIMIT = value;
+                            _myAppview._Deviceparameter.PARAM_CSB_MAX_LIMIT = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
                         }
                         catch (Exception ) 
                         {
@@ -2020,8 +1997,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
-                            _myAppview._Deviceparameter.PARAM_BSB_MAX_LIMIT = value;
+                            _myAppview._Deviceparameter.PARAM_BSB_MAX_LIMIT = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
                         }
                         catch (Exception ) 
                         {
@@ -2037,8 +2013,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
-                            _myAppview._Deviceparameter.PARAM_CSB_MIN_LIMIT = value;
+                            _myAppview._Deviceparameter.PARAM_CSB_MIN_LIMIT = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
                         }
                         catch (Exception ) 
                         {
@@ -2054,8 +2029,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            Single value = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
-                            _myAppview._Deviceparameter.PARAM_BSB_MIN_LIMIT = value;
+                            _myAppview._Deviceparameter.PARAM_BSB_MIN_LIMIT = Convert.ToSingle(statusstring.Substring(0, retvalue))/100;
                         }
                         catch (Exception )
                         {
@@ -2071,8 +2045,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt16 value = Convert.ToUInt16(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_RESULT_LINE1 = value;
+                            _myAppview._Deviceparameter.PARAM_RESULT_LINE1 = Convert.ToUInt16(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) 
                         {
@@ -2088,8 +2061,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt16 value = Convert.ToUInt16(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_RESULT_LINE2 = value;
+                            _myAppview._Deviceparameter.PARAM_RESULT_LINE2 = Convert.ToUInt16(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) 
                         {
@@ -2106,8 +2078,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt16 value = Convert.ToUInt16(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_SERVICE_INTERVALL = value;
+                            _myAppview._Deviceparameter.PARAM_SERVICE_INTERVALL = Convert.ToUInt16(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) 
                         {
@@ -2123,8 +2094,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt16 value = Convert.ToUInt16(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_SERVICE_WARNING_DAYS_LIMIT = value;
+                            _myAppview._Deviceparameter.PARAM_SERVICE_WARNING_DAYS_LIMIT = Convert.ToUInt16(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) 
                         {
@@ -2140,8 +2110,7 @@ namespace BRARETEC
                     {
                         try
                         {
-                            UInt16 value = Convert.ToUInt16(statusstring.Substring(0, retvalue));
-                            _myAppview._Deviceparameter.PARAM_SERVICE_WARNINGLIMIT = value;
+                            _myAppview._Deviceparameter.PARAM_SERVICE_WARNINGLIMIT = Convert.ToUInt16(statusstring.Substring(0, retvalue));
                         }
                         catch (Exception ) 
                         {
@@ -2195,8 +2164,7 @@ namespace BRARETEC
                 {
                     try
                     {
-                        UInt32 value = Convert.ToUInt32(statusstring.Substring(0, retvalue));
-                        _myAppview.measurementstep = value;
+                        _myAppview.measurementstep = Convert.ToUInt32(statusstring.Substring(0, retvalue));
                     }
                     catch (Exception )
                     {
@@ -2248,15 +2216,15 @@ namespace BRARETEC
                 if (ok == true)
                 {
                     {
-                        bool worktodo = false;
+                        bool duplicate = false;
                         foreach (Messung zw in _myAppview._myMeasurements)
                         {
                             if (zw.MEASUREMENT_EEPROM_index == dest.MEASUREMENT_EEPROM_index)
                             {
-                                worktodo = true;
+                                duplicate = true;
                             }
                         }
-                        if (worktodo == false)
+                        if (duplicate == false)
                         {
                             _myAppview._myMeasurements.Add(dest);
                         }
@@ -2274,8 +2242,7 @@ namespace BRARETEC
                 {
                     try
                     {
-                        int value = Convert.ToInt32(statusstring.Substring(0, retvalue));
-                        _myAppview.EEPROMElements = value;
+                        _myAppview.EEPROMElements = Convert.ToInt32(statusstring.Substring(0, retvalue));
                     }
                     catch (Exception )
                     {
@@ -2292,8 +2259,7 @@ namespace BRARETEC
                 {
                     try
                     {
-                        int value = Convert.ToInt32(statusstring.Substring(0, retvalue));
-                        _myAppview.EEPROMCurrent = value;
+                        _myAppview.EEPROMCurrent = Convert.ToInt32(statusstring.Substring(0, retvalue));
                     }
                     catch (Exception )
                     {
@@ -2311,15 +2277,15 @@ namespace BRARETEC
                 if (destrecord.parserecordstring(statusstring))
                 {
                     {
-                        bool worktodo = false;
+                        bool duplicate = false;
                         foreach (BRARETECRecorderRecord zw in _myAppview._MyBRARETECRecorderRecords)
                         {
                             if (zw.BRARETEC_Eventrecorder_Index == destrecord.BRARETEC_Eventrecorder_Index)
                             {
-                                worktodo = true;
+                                duplicate = true;
                             }
                         }
-                        if (worktodo == false)
+                        if (duplicate == false)
                         {
                             _myAppview._MyBRARETECRecorderRecords.Add(destrecord);
                         }
@@ -2572,7 +2538,7 @@ namespace BRARETEC
         }
 
 
-        void CollectmeasurementsThread(int startidx, int endidx, bool abrotifunvalid)
+        void CollectmeasurementsThread(int startidx, int endidx, bool abortifunvalid)
         {
             int currentindex = 0;
             _myAppview.EEPROMCurrent = -1;
@@ -2636,7 +2602,7 @@ namespace BRARETEC
 
 
 
-        void CollectACMEventsThread(int startidx, int endidx, bool abrotifunvalid)
+        void CollectACMEventsThread(int startidx, int endidx, bool abortifunvalid)
         {
 
 
