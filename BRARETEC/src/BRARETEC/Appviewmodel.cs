@@ -55,7 +55,7 @@ namespace BRARETEC
         private Int32 i_ADC2value;
         private Int32 i_ADC3value;
         
-        private float i_temperature;
+        private float f_temperature;
 
         private UInt32 i_year;
         private UInt32 i_month;
@@ -100,14 +100,14 @@ namespace BRARETEC
         /// </summary>
         public Messung mylastmeasurement;
 
-        private int ui_EEPROMElements;
-        private int ui_EEPROMCurrent;
+        private int i_EEPROMElements;
+        private int i_EEPROMCurrent;
 
-        private int f_measurementprogress;
+        private int i_measurementprogress;
         private Boolean b_measurementthreadrunning;
         private Boolean b_measurementthreadfinished;
         private Boolean b_BRARETECEventthreadrunning;
-        private int f_BRARETECEventrecorderprogress;
+        private int i_BRARETECEventrecorderprogress;
 
         //bootloader/FW
         public List<String> hex_fw_file;
@@ -330,10 +330,10 @@ namespace BRARETEC
 
         public float temperature
         {
-            get { return i_temperature; }
+            get { return f_temperature; }
             set
             {
-                i_temperature= value;
+                f_temperature= value;
                 OnPropertyChanged("temperature");
             }
         }
@@ -931,20 +931,20 @@ namespace BRARETEC
 
         public int EEPROMCurrent
         {
-            get { return ui_EEPROMCurrent; }
+            get { return i_EEPROMCurrent; }
             set
             {
-                ui_EEPROMCurrent = value;
+                i_EEPROMCurrent = value;
                 OnPropertyChanged("EEPROMCurrent");
             }
         }
 
         public int EEPROMElements
         {
-            get { return ui_EEPROMElements; }
+            get { return i_EEPROMElements; }
             set
             {
-                ui_EEPROMElements = value;
+                i_EEPROMElements = value;
                 OnPropertyChanged("EEPROMElements");
             }
         }
@@ -1072,10 +1072,10 @@ namespace BRARETEC
 
         public int measurementprogress
         {
-            get { return f_measurementprogress; }
+            get { return i_measurementprogress; }
             set
             {
-                f_measurementprogress = value;
+                i_measurementprogress = value;
                 OnPropertyChanged("measurementprogress");
             }
         }
@@ -1110,10 +1110,10 @@ namespace BRARETEC
         }
         public int BRARETECEventrecorderprogress
         {
-            get { return f_BRARETECEventrecorderprogress; }
+            get { return i_BRARETECEventrecorderprogress; }
             set
             {
-                f_BRARETECEventrecorderprogress = value;
+                i_BRARETECEventrecorderprogress = value;
                 OnPropertyChanged("BRARETECEventrecorderprogress");
             }
         }
@@ -1322,7 +1322,7 @@ namespace BRARETEC
             doc.Save(str_filename);
         }
         /// <summary>
-        /// Fills _XMLParameter from a file in the layout written by exportparamsfromXML. For every
+        /// Fills _XMLParameter from a file in the layout written by exportparamstoXML. For every
         /// single-value entry, a missing element or a value that does not convert (empty, not a
         /// number, or out of range for the target type) leaves that parameter null, so an absent
         /// value can be told apart from a read one.
@@ -1709,7 +1709,7 @@ namespace BRARETEC
             b_state_ready_for_fw = false;
             // The firmware line list starts empty.
             hex_fw_file = new List<String>();
-            f_measurementprogress = 0;
+            i_measurementprogress = 0;
             Excel = new Excelexport();
             str_FWVersionBootloader = "";
             str_FWVersionBRARETEC = "";
