@@ -66,7 +66,7 @@ public class BRARETECRecorderRecord : INotifyPropertyChanged
 	/// The stored timestamp. It is set only when the whole date and time parse into a valid
 	/// DateTime.
 	/// </summary>
-	private DateTime dt_Eventtimetime;
+	private DateTime dt_Eventtime;
 	/// <summary>
 	/// Old and new values are held as float, so the CALC gain and offset events can carry the
 	/// decimal places restored in parserecordstring.
@@ -204,7 +204,7 @@ public class BRARETECRecorderRecord : INotifyPropertyChanged
 		{
 			// The value is parsed as an unsigned integer, so a negative or fractional text fails
 			// and sets success to false. The float field then keeps its earlier value.
-			try{BRARETEC_Eventrecorder_oldVal = (float)System.Convert.ToUInt32(BRARETECEventRecordString.Substring(0,tmpindex));}
+			try{BRARETEC_Eventrecorder_oldVal = System.Convert.ToUInt32(BRARETECEventRecordString.Substring(0,tmpindex));}
 			catch (Exception){success = false;}
 			BRARETECEventRecordString = BRARETECEventRecordString.Substring((tmpindex+1));
 		}
@@ -213,7 +213,7 @@ public class BRARETECRecorderRecord : INotifyPropertyChanged
 		tmpindex = BRARETECEventRecordString.IndexOf(";");
 		if(tmpindex > 0)
 		{
-			try{BRARETEC_Eventrecorder_newVal = (float)System.Convert.ToUInt32(BRARETECEventRecordString.Substring(0,tmpindex));}
+			try{BRARETEC_Eventrecorder_newVal = System.Convert.ToUInt32(BRARETECEventRecordString.Substring(0,tmpindex));}
 			catch (Exception){success = false;}
 			BRARETECEventRecordString = BRARETECEventRecordString.Substring((tmpindex+1));
 		}
@@ -410,11 +410,11 @@ public class BRARETECRecorderRecord : INotifyPropertyChanged
 	{
 		get
 		{
-			return dt_Eventtimetime;
+			return dt_Eventtime;
 		}
 		set
 		{
-			dt_Eventtimetime = value;
+			dt_Eventtime = value;
 			OnPropertyChanged("BRARETEC_Eventrecorder_Datetime");
 		}
 	}
