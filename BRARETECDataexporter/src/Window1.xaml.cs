@@ -35,7 +35,7 @@ namespace BRARETECDataexporter
             String myDataexporterVersion;
             myDataexporterVersion = Dataexporterversion.Major.ToString() + "." + Dataexporterversion.Minor.ToString();
             _myUC = new UC_simpleMeasurementexport(this._myBRARETECInterface, myDataexporterVersion,"http://license.vendor.example/BRARETEC/Dataexporter_app/", "setup_", "BioSense",2);
-            fr_Mainfraim.Navigate(_myUC);
+            fr_Mainframe.Navigate(_myUC);
         }
 
 

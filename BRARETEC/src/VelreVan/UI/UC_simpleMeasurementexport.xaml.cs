@@ -62,14 +62,13 @@ namespace VelreVan.UI
         /// </summary>
         public void ExportBRARETECMeasurements(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            BRARETEC.Messung MyMeasurement;
             DateTime dt_fromdate;
             DateTime dt_todate;
 
             dt_fromdate = dp_fromdate.SelectedDate ?? DateTime.MinValue;
             dt_todate = dp_todate.SelectedDate ?? DateTime.MaxValue;
             
-            this._myBRARETECInterface._myAppview.Excel.CreateBRARETECMeasurementsFile(this._myBRARETECInterface._myAppview._myMeasurements, saveFileDialog_BRARETECData.FileName.ToString(), dt_fromdate, dt_todate, _myBRARETECInterface._myAppview.Seriennummer);
+            this._myBRARETECInterface._myAppview.Excel.CreateBRARETECMeasurementsFile(this._myBRARETECInterface._myAppview._myMeasurements, saveFileDialog_BRARETECData.FileName, dt_fromdate, dt_todate, _myBRARETECInterface._myAppview.Seriennummer);
         }
         #endregion
 
@@ -89,8 +88,7 @@ namespace VelreVan.UI
 
             //set event handler and initialize file name string with current system date and time [year/month/day hours/minutes/seconds]
             this.saveFileDialog_BRARETECData.FileOk += new System.ComponentModel.CancelEventHandler(this.ExportBRARETECMeasurements);
-            DateTime dt_filename = new DateTime();
-            dt_filename = System.DateTime.Now;
+            DateTime dt_filename = DateTime.Now;
             // Builds Export_yyyyMMdd_HH-mm-ss.xls from the current time. Each part below 10 gets a
             // leading zero, so month 3 becomes "03".
             this.saveFileDialog_BRARETECData.FileName = "Export_" + dt_filename.Year.ToString();
